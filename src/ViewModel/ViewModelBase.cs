@@ -1,0 +1,47 @@
+using PremiumPlugInTemplate.Repository;
+using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Reflection;
+
+namespace PremiumPlugInTemplate.ViewModel
+{
+    class ViewModelBase : INotifyPropertyChanged
+    {
+        protected DatabaseAccess DatabaseAccess; 
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected virtual void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler handler = PropertyChanged;
+
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        protected virtual void RaisePropertyChanged<TProperty>(Expression<Func<TProperty>> property)
+        {
+            RaisePropertyChanged(GetMemberInfo(property).Name);
+        }
+
+        private MemberInfo GetMemberInfo(Expression expression)
+        {
+            var lambdaExpression = (LambdaExpression)expression;
+            MemberExpression memberExpression;
+
+            if (lambdaExpression.Body is UnaryExpression)
+            {
+                var unaryExpression = (UnaryExpression)lambdaExpression.Body;
+                memberExpression = (MemberExpression)unaryExpression.Operand;
+            }
+            else
+            {
+                memberExpression = (MemberExpression)lambdaExpression.Body;
+            }
+
+            return memberExpression.Member;
+        }
+    }
+}
