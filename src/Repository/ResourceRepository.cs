@@ -43,5 +43,20 @@ namespace PremiumPlugInTemplate.Repository
         public static string VersionText => CatalogueResource.VersionText;
         public static string OpticText => CatalogueResource.OpticText;
         public static string CctText => CatalogueResource.CctText;
+        /// <summary>
+        /// The article page's detail labels and the manufacturer's, for the views.
+        /// </summary>
+        public static string MountingTypeText => CatalogueResource.MountingTypeText;
+        public static string LuminousFluxText => CatalogueResource.LuminousFluxText;
+        public static string LightSourceTypeText => CatalogueResource.LightSourceTypeText;
+        public static string LuminousEfficacyText => CatalogueResource.LuminousEfficacyText;
+        public static string NumberOfLeosText => CatalogueResource.NumberOfLeosText;
+        public static string TotalLoadText => CatalogueResource.TotalLoadText;
+        public static string ControlGearText => CatalogueResource.ControlGearText;
+        public static string CriText => CatalogueResource.CriText;
+        public static string LightDistributionText => CatalogueResource.LightDistributionText;
+        public static string ArticleNumberText => CatalogueResource.ArticleNumberText;
+        public static string Manufacturer => CatalogueResource.Manufacturer;
+        public static string ManufacturerUrl => CatalogueResource.ManufacturerUrl;
     }
 }

@@ -15,7 +15,7 @@ namespace PremiumPlugInTemplate.ViewModel
 
         public long GetTimestamp()
         {
-            return Convert.ToInt64(_dba.GetDatabaseStatus("DBTimestamp", false));
+            return Convert.ToInt64(_dba.GetDatabaseStatus("DBTimeStamp", false));
         }
     }
 }

@@ -11,7 +11,6 @@ using PremiumPlugInTemplate.Modules;
 using PremiumPlugInTemplate.Model;
 using PremiumPlugInTemplate.Repository;
 using PremiumPlugInTemplate.Resources;
-using PremiumPlugInTemplate.Service;
 
 namespace PremiumPlugInTemplate.ViewModel
 {
