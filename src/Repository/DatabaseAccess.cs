@@ -123,10 +123,10 @@ namespace PremiumPlugInTemplate.Repository
             try
             {
                 var file = Dba.GetFile(fileId, true, false);
-                var folder = Path.Combine(Path.GetTempPath(), "TmpFileOutput");
-                Directory.CreateDirectory(folder);
-                System.IO.File.WriteAllBytes(Path.Combine(folder, file.FileName), file.BinaryContent);
-                Process.Start(Path.Combine(folder, file.FileName));
+                var path = Path.Combine(Path.GetTempPath(), "TmpFileOutput", file.FileName);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                System.IO.File.WriteAllBytes(path, file.BinaryContent);
+                Process.Start(path);
             }
             catch (Exception)
             {

@@ -92,20 +92,17 @@ namespace PremiumPlugInTemplate.Tests
         }
 
         [Fact]
-        public void SendingTheLuminaireHandsTheChosenEquipmentsPhotometryToTheLightingDesignProgram()
+        public void SendingTheLuminaireHandsItsPhotometryWithTheChosenEquipmentToTheLightingDesignProgram()
         {
             var article = _database.Articles[10];
             var equipment = article.Equipments[1];
             equipment.NrLampsAndName = "LED 830";
+
             _database.SendToDialux(article, equipment);
+            _database.SendToDialux(_database.Articles[12]);
+
             Assert.Equal("EULUMDAT of A-10 at 3000 K\r\n", File.ReadAllText(Path.Combine(TestCatalogue.HandOverFolder, "a10_3000.ldt")));
             Assert.Contains("Equipment=LED 830", File.ReadAllLines(Path.Combine(TestCatalogue.HandOverFolder, "A-10.txt")));
-        }
-
-        [Fact]
-        public void SendingWithoutEquipmentHandsTheArticlesPhotometry()
-        {
-            _database.SendToDialux(_database.Articles[12]);
             Assert.Equal("EULUMDAT of A-10\r\n", File.ReadAllText(Path.Combine(TestCatalogue.HandOverFolder, "a10.ldt")));
             Assert.Contains("Article=B-12", File.ReadAllLines(Path.Combine(TestCatalogue.HandOverFolder, "B-12.txt")));
         }
