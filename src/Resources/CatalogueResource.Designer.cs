@@ -375,7 +375,7 @@ namespace PremiumPlugInTemplate.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Manufacturer URL.
+        ///   Looks up a localized string similar to https://www.example.com.
         /// </summary>
         internal static string ManufacturerUrl {
             get {
