@@ -369,6 +369,8 @@ namespace PremiumPlugInTemplate.ViewModel
             // layout entirely.
             WebsiteLinkVisibility = _websiteLinkController.WebsiteLinkAvailable(article) ? Visibility.Visible : Visibility.Hidden;
             DatasheetVisibility = _dataSheetRepository.DatasheetAvailable(article) ? Visibility.Visible : Visibility.Collapsed;
+            RaisePropertyChanged("WebsiteLinkVisibility");
+            RaisePropertyChanged("DatasheetVisibility");
         }
 
         /// <summary>

@@ -56,6 +56,8 @@ namespace PremiumPlugInTemplate.ViewModel
             // The main picture doubles as the first thumbnail so the user can return to it after
             // viewing another.
             Picture1 = ArticlePicture;
+            // The previous article's thumbnails go, so an article with fewer pictures shows none of them.
+            Picture2 = Picture3 = Picture4 = null;
 
             if (article.AdditionalInfos.ContainsKey("AdditionalPicture1"))
             {
@@ -75,6 +77,8 @@ namespace PremiumPlugInTemplate.ViewModel
                 Picture4 = _pictureRepository.LoadPicture(Convert.ToInt32(article.AdditionalInfos["AdditionalPicture3"]));
             }
             Picture4Visibility = Picture4 != null ? Visibility.Visible : Visibility.Collapsed;
+            // The thumbnails and their visibilities don't notify: an empty name tells the view that all have changed.
+            RaisePropertyChanged(string.Empty);
         }
 
         private void ShowPicture(ImageSource picture)

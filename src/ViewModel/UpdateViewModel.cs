@@ -110,10 +110,13 @@ namespace PremiumPlugInTemplate.ViewModel
 
                 Updates = updates;
             }
-            catch (SerializationException)
+            catch (Exception)
             {
                 SetCatalogueUpdateError();
             }
+
+            // The links, flags and visibility above don't notify: an empty name tells the view that all have changed.
+            RaisePropertyChanged(string.Empty);
         }
 
         private void SetCatalogueUpdateError()
@@ -159,7 +162,7 @@ namespace PremiumPlugInTemplate.ViewModel
 
                 return new DatabaseInfo
                 {
-                    Path = dba.PathToDatabaseFile,
+                    Path = databaseInfo.DatabasePath,
                     Name = name,
                     Date = new DateTime(timeStamp, DateTimeKind.Utc),
                     Label = label.InternalName,
@@ -183,7 +186,7 @@ namespace PremiumPlugInTemplate.ViewModel
             return new DatabaseInfo
             {
                 Label = "default",
-                Path = dba.PathToDatabaseFile,
+                Path = databaseInfo.DatabasePath,
                 Name = name,
                 Date = new DateTime(timeStamp, DateTimeKind.Utc),
                 UpdateIndexUrl = updateIndexUri
@@ -261,7 +264,7 @@ namespace PremiumPlugInTemplate.ViewModel
             {
                 DatabaseUpdateLink = CatalogueResource.CatalogueDownload;
                 DatabaseUpdateLinkEnabled = true;
-                UpdateDataGridEnabled = true;
+                UpdateDataGridEnabled = !CatalogueUpdateLinkEnabled;
             }
             else
             {
@@ -283,7 +286,7 @@ namespace PremiumPlugInTemplate.ViewModel
             if (updateIndexinformation == null || databasePath == null)
                 return;
 
-            StartDatabaseUpdate(databasePath, updateIndexinformation);
+            StartDatabaseUpdate(Path.GetDirectoryName(databasePath), updateIndexinformation);
         }
 
         private string GetUpdaterParameters(string databasePath, string databaseUpdateIndexUri, string catalogueUpdateIndexUri)
@@ -358,7 +361,7 @@ namespace PremiumPlugInTemplate.ViewModel
 
         private void StartDatabaseUpdate()
         {
-            var databaseFolder = _registryManager.GetCatalogueInfo().Databases[0].DatabasePath;
+            var databaseFolder = Path.GetDirectoryName(_registryManager.GetCatalogueInfo().Databases[0].DatabasePath);
             var databaseUpdateIndexUri = _registryManager.GetCatalogueInfo().Databases[0].DatabaseUpdateIndex;
 
             StartDatabaseUpdate(databaseFolder, databaseUpdateIndexUri);
@@ -378,7 +381,7 @@ namespace PremiumPlugInTemplate.ViewModel
         private void UpdateAll()
         {
             var args = Environment.GetCommandLineArgs();
-            var commandLineArguments = args.Any() ? args.Aggregate((cur, nxt) => cur + string.Format(" \"{0}\"", nxt)) : string.Empty;
+            var commandLineArguments = string.Join(" ", args.Skip(1).Select(arg => string.Format("\"{0}\"", arg)));
 
             var catalogueInfo = _registryManager.GetCatalogueInfo();
 
@@ -387,8 +390,8 @@ namespace PremiumPlugInTemplate.ViewModel
                 var info = GetDatabaseInfo(x);
                 return new DatabaseUpdateInformation
                 {
-                    CatalogueDatabaseUpdateIndexUrl = info.UpdateIndexUrl, DatabasePath = _databaseAccess.Dba.PathToDatabaseFile, UpdateLabel = info.Name,
-                    UpdateFolderPath = Path.Combine(Path.GetDirectoryName(_databaseAccess.Dba.PathToDatabaseFile) ?? _databaseAccess.Dba.PathToDatabaseFile, "Update")
+                    CatalogueDatabaseUpdateIndexUrl = info.UpdateIndexUrl, DatabasePath = info.Path, UpdateLabel = info.Name,
+                    UpdateFolderPath = Path.Combine(Path.GetDirectoryName(info.Path) ?? info.Path, "Update")
                 };
             });
             
@@ -410,10 +413,14 @@ namespace PremiumPlugInTemplate.ViewModel
                 StartInfo = new ProcessStartInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Updater", "CatalogueUpdater.exe"), string.Format("-xml \"{0}\"", pathToXml))
             };
             resourceProcess.Start();
-            resourceProcess.WaitForExit();
+            // The updater's end is awaited off the UI thread, so the window stays responsive and can close.
+            Task.Run(() =>
+            {
+                using (resourceProcess)
+                    resourceProcess.WaitForExit();
 
-
-            File.Delete(pathToXml);
+                File.Delete(pathToXml);
+            });
         }
     }
 }
