@@ -50,7 +50,7 @@ namespace PremiumPlugInTemplate.Repository
         public static string LuminousFluxText => CatalogueResource.LuminousFluxText;
         public static string LightSourceTypeText => CatalogueResource.LightSourceTypeText;
         public static string LuminousEfficacyText => CatalogueResource.LuminousEfficacyText;
-        public static string NumberOfLeosText => CatalogueResource.NumberOfLeosText;
+        public static string NumberOfLedsText => CatalogueResource.NumberOfLedsText;
         public static string TotalLoadText => CatalogueResource.TotalLoadText;
         public static string ControlGearText => CatalogueResource.ControlGearText;
         public static string CriText => CatalogueResource.CriText;

@@ -404,9 +404,9 @@ namespace PremiumPlugInTemplate.Resources {
         /// <summary>
         ///   Looks up a localized string similar to Number of LEDs.
         /// </summary>
-        internal static string NumberOfLeosText {
+        internal static string NumberOfLedsText {
             get {
-                return ResourceManager.GetString("NumberOfLeosText", resourceCulture);
+                return ResourceManager.GetString("NumberOfLedsText", resourceCulture);
             }
         }
         
