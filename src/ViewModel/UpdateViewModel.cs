@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -201,7 +200,7 @@ namespace PremiumPlugInTemplate.ViewModel
                 var updateInfo = updateIndex.RelevantUpdates(Application.ProductVersion, databaseInfo.Date.Ticks) as CatalogueDatabaseUpdateInformation;
 
                 if (updateInfo == null)
-                    return GeDatabaseDataRowInfo(databaseInfo);
+                    return GetDatabaseDataRowInfo(databaseInfo);
 
                 var downloadSize = updateInfo.UpdateFiles.Select(x => x.OriginFileSize).Sum() / 1024 / 1024;
 
@@ -218,7 +217,7 @@ namespace PremiumPlugInTemplate.ViewModel
             }
             catch (Exception)
             {
-                return GeDatabaseDataRowInfo(databaseInfo);
+                return GetDatabaseDataRowInfo(databaseInfo);
             }
         }
 
@@ -228,7 +227,7 @@ namespace PremiumPlugInTemplate.ViewModel
             return (CatalogueDatabaseUpdateIndex)DataStreamUtilities.Deserialize(client.DownloadData(uri));
         }
 
-        private object[] GeDatabaseDataRowInfo(DatabaseInfo databaseInfo)
+        private object[] GetDatabaseDataRowInfo(DatabaseInfo databaseInfo)
         {
             return new object[]
             {
@@ -408,16 +407,16 @@ namespace PremiumPlugInTemplate.ViewModel
             var pathToXml = Path.Combine(Path.GetTempPath(), Configuration.ManufName + "_UpdateInfo.xml");
             xmlBuilder.Create(pathToXml);
 
-            var resourceProcess = new Process
+            var updaterProcess = new Process
             {
                 StartInfo = new ProcessStartInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Updater", "CatalogueUpdater.exe"), string.Format("-xml \"{0}\"", pathToXml))
             };
-            resourceProcess.Start();
+            updaterProcess.Start();
             // The updater's end is awaited off the UI thread, so the window stays responsive and can close.
             Task.Run(() =>
             {
-                using (resourceProcess)
-                    resourceProcess.WaitForExit();
+                using (updaterProcess)
+                    updaterProcess.WaitForExit();
 
                 File.Delete(pathToXml);
             });
