@@ -130,8 +130,7 @@ namespace PremiumPlugInTemplate.ViewModel
 
             if (selectedItem != null)
             {
-                var parentItem = selectedItem;
-                SetColors(selectedItem.Parent.SubElements, parentItem);
+                SetColors(selectedItem.Parent.SubElements, selectedItem);
                 CollectionViewSource.GetDefaultView(selectedItem.Parent.SubElements).Refresh();
 
                 //Load matching SubPictureSearchModel
@@ -139,9 +138,9 @@ namespace PremiumPlugInTemplate.ViewModel
                 foreach (var pictureSearchModel in pictureSearchModels.Where(x => x.ViewModel is PictureSearchViewModel))
                 {
                     var viewModelCast = pictureSearchModel.ViewModel as PictureSearchViewModel;
-                    if (viewModelCast != null && parentItem.GroupElements != null)
+                    if (viewModelCast != null && selectedItem.GroupElements != null)
                     {
-                        viewModelCast.LoadResult(parentItem.GroupElements.ToList(), parentItem);
+                        viewModelCast.LoadResult(selectedItem.GroupElements.ToList(), selectedItem);
                     }
                 }
             }
@@ -323,15 +322,15 @@ namespace PremiumPlugInTemplate.ViewModel
             BackButtonVisibility = Visibility.Visible;
 
             var mainGroupElement = article.Groups["Group1"].Elements.Values.First();
-            var FamilyGroupElement = article.Groups["Group2"].Elements.Values.First();
-            var Level2GroupElement_Article = article.Groups["Group3"].Elements.Values.First();
-            var Level3GroupElement_Article = article.Groups["Group4"].Elements.Values.First();
-            var Level4GroupElement_Article = article.Groups["Group5"].Elements.Values.First();
+            var familyGroupElement = article.Groups["Group2"].Elements.Values.First();
+            var serieGroupElement = article.Groups["Group3"].Elements.Values.First();
+            var versionGroupElement = article.Groups["Group4"].Elements.Values.First();
+            var opticGroupElement = article.Groups["Group5"].Elements.Values.First();
 
             var viewModel = Modules.Kernel.GetInstance().Get<ArticlePageViewModel>();
-            viewModel.ShowSerie(Level2GroupElement_Article, mainGroupElement.Name, FamilyGroupElement.Name);
-            viewModel.SelectedVersion = Level3GroupElement_Article.Name;
-            viewModel.SelectedOptic = Level4GroupElement_Article.Name;
+            viewModel.ShowSerie(serieGroupElement, mainGroupElement.Name, familyGroupElement.Name);
+            viewModel.SelectedVersion = versionGroupElement.Name;
+            viewModel.SelectedOptic = opticGroupElement.Name;
             if (cct != CatalogueResource.ComboBox6Text) viewModel.SelectedColorTemperature = cct;
             _lastViewModel = CurrentViewModel;
             CurrentViewModel = viewModel;
