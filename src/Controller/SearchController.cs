@@ -33,7 +33,7 @@ namespace PremiumPlugInTemplate.Controller
         /// </summary>
         public List<GroupElement> GetGroupElements(string group)
         {
-            return _databaseAccess.Groups[group.ToString()].Elements.Values
+            return _databaseAccess.Groups[group].Elements.Values
                 .OrderBy(x => x.SortNo)
                 .ThenBy(x => x.Name)
                 .ToList();
@@ -50,7 +50,7 @@ namespace PremiumPlugInTemplate.Controller
                     // failing.
                     if (a.Groups != null && a.Groups.ContainsKey(group))
                     {
-                        return (IEnumerable<GroupElement>)a.Groups[group.ToString()].Elements.Values;
+                        return (IEnumerable<GroupElement>)a.Groups[group].Elements.Values;
                     }
                     return new List<GroupElement>();
                 })

@@ -75,8 +75,7 @@ namespace PremiumPlugInTemplate.ViewModel
                 {
                     if (navigationFrameItem.SubElements.Any())
                     {
-                        var list2 = navigationFrameItem.GroupElements.ToList();
-                        LoadResult(list2, navigationFrameItem);
+                        LoadResult(navigationFrameItem.GroupElements.ToList(), navigationFrameItem);
                         _navigationFrameViewModel.AddToHistory(navigationFrameItem);
                     }
 
