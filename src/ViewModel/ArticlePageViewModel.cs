@@ -3,23 +3,26 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Dial.Infrastructure.Logging;
 using Dial.PlugInComponents.Model;
 using Ninject;
+using PremiumPlugInTemplate.Controller;
+using PremiumPlugInTemplate.Repository;
 
 namespace PremiumPlugInTemplate.ViewModel
 {
     internal class ArticlePageViewModel : ViewModelBase
     {
-        private PremiumPlugInTemplate.Repository.DatabaseAccess _databaseAccess;
-        private PremiumPlugInTemplate.Repository.PictureRepository _pictureRepository;
-        private PremiumPlugInTemplate.Repository.DataSheetRepository _dataSheetRepository;
-        private PremiumPlugInTemplate.Controller.WebsiteLinkController _websiteLinkController;
+        private DatabaseAccess _databaseAccess;
+        private PictureRepository _pictureRepository;
+        private DataSheetRepository _dataSheetRepository;
+        private WebsiteLinkController _websiteLinkController;
 
         private ILogger _logger;
-        private Dial.PlugInComponents.Model.Article _article;
+        private Article _article;
         private DispatcherTimer _timer;
         private string _selectedApplication;
         private string _selectedFamily;
@@ -87,11 +90,11 @@ namespace PremiumPlugInTemplate.ViewModel
         #endregion
 
         #region Detail panel
-        public System.Windows.Input.ICommand SendToDialuxCommand { get; set; }
-        public System.Windows.Input.ICommand ExportPhotometryCommand { get; set; }
-        public System.Windows.Input.ICommand ExportIesXmlCommand { get; set; }
-        public System.Windows.Input.ICommand ViewDataSheetCommand { get; set; }
-        public System.Windows.Input.ICommand OpenArticleOnWebsiteCommand { get; set; }
+        public ICommand SendToDialuxCommand { get; set; }
+        public ICommand ExportPhotometryCommand { get; set; }
+        public ICommand ExportIesXmlCommand { get; set; }
+        public ICommand ViewDataSheetCommand { get; set; }
+        public ICommand OpenArticleOnWebsiteCommand { get; set; }
         public Visibility WebsiteLinkVisibility { get; set; }
         public Visibility DatasheetVisibility { get; set; }
 
@@ -199,11 +202,11 @@ namespace PremiumPlugInTemplate.ViewModel
 
         #region Construction
         public ArticlePageViewModel(
-            PremiumPlugInTemplate.Repository.DatabaseAccess databaseAccess,
-            PremiumPlugInTemplate.Repository.PictureRepository pictureRepository,
-            PremiumPlugInTemplate.Controller.LoggingController loggingController,
-            PremiumPlugInTemplate.Repository.DataSheetRepository dataSheetRepository,
-            PremiumPlugInTemplate.Controller.WebsiteLinkController websiteLinkController)
+            DatabaseAccess databaseAccess,
+            PictureRepository pictureRepository,
+            LoggingController loggingController,
+            DataSheetRepository dataSheetRepository,
+            WebsiteLinkController websiteLinkController)
         {
             _databaseAccess = databaseAccess;
             _pictureRepository = pictureRepository;
@@ -362,7 +365,7 @@ namespace PremiumPlugInTemplate.ViewModel
             ArticleDescription = _article.DescriptionText;
             // A new viewer is taken from the kernel for each article, and then the binding is
             // notified so it switches to it.
-            PictureViewer = PremiumPlugInTemplate.Modules.Kernel.GetInstance().Get<PictureViewerViewModel>();
+            PictureViewer = Modules.Kernel.GetInstance().Get<PictureViewerViewModel>();
             PictureViewer.LoadArticlePictures(_article);
             RaisePropertyChanged("PictureViewer");
             // Hidden keeps the link's layout space. Collapsed removes the datasheet entry from
