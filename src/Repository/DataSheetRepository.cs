@@ -296,7 +296,6 @@ namespace PremiumPlugInTemplate.Repository
         /// </summary>
         private string GetTmpPdfPath()
         {
-            var customPath = _tempPath;
             var suffixNo = 0;
             string outputPath;
 
@@ -307,7 +306,7 @@ namespace PremiumPlugInTemplate.Repository
                 else
                     outputPath = Configuration.ManufName + ".pdf";
 
-                outputPath = Path.Combine(customPath, outputPath);
+                outputPath = Path.Combine(_tempPath, outputPath);
 
                 if (suffixNo == 0)
                     suffixNo = 1;
@@ -320,11 +319,10 @@ namespace PremiumPlugInTemplate.Repository
 
         private void DeleteOldPdfFiles()
         {
-            var directory = _tempPath;
-            if (!Directory.Exists(directory))
+            if (!Directory.Exists(_tempPath))
                 return;
 
-            var files = Directory.GetFiles(directory);
+            var files = Directory.GetFiles(_tempPath);
 
             foreach (var file in files)
             {
